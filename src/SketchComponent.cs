@@ -1,0 +1,730 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Drawing;
+using Rhino.Geometry;
+using Grasshopper.Kernel;
+using Grasshopper.Kernel.Types;
+using Rhino.Geometry.Collections;
+using System.Collections;
+using Grasshopper.GUI.Canvas;
+using Rhino;
+using Grasshopper.Kernel.Data;
+using Grasshopper.Kernel.Parameters;
+using Grasshopper.Kernel.Parameters.Hints;
+using Rhino.NodeInCode;
+using Rhino.Geometry.Morphs;
+
+namespace Sketch
+{
+    /// <summary>
+    /// Redraws each segment of the target lines as copies of sample strokes. It bends them along
+    /// the segment, reverses some, scales them by segment length, and previews them dashed in the
+    /// chosen colour and width.
+    /// </summary>
+    public class SketchComponent : GH_Component
+    {
+        BoundingBox _clip;
+
+        readonly List<Curve> _curves = new List<Curve>();
+        readonly List<Color> _colors = new List<Color>();
+        readonly List<int> _widths = new List<int>();
+
+        public SketchComponent()
+          : base("Sketch", "Sketch",
+              "Sketch",
+              "Curve", "Sketch")
+        { }
+       
+        protected override void RegisterInputParams(GH_InputParamManager pManager)
+        {
+            pManager.AddCurveParameter("sketchline", "sketchline", "sketchline for repeat to your draw", GH_ParamAccess.list);
+            pManager.AddCurveParameter("TargetSkech", "Sk ", "target sketch(line or Polyline)", GH_ParamAccess.list);
+            pManager.AddNumberParameter("inetypeScle", "ltscle", "inetypeScleLine", GH_ParamAccess.item, 3.5755);
+            pManager.AddNumberParameter("randomflip 0<x<1", "rflip", "random  flip %  0<x<1", GH_ParamAccess.item, 0.55);
+            pManager.AddNumberParameter("extended-X", "ex-X", "extendedLine in X direction", GH_ParamAccess.item, 1.45);
+            pManager.AddNumberParameter("Irregularities-Y", "Irr-Y", "Irregularities in Y direction per Line",GH_ParamAccess.item,1.28);
+            pManager.AddIntegerParameter("Style", "Style", "Style if 0, or 1 automatic  else custom", GH_ParamAccess.item, 1);
+            // Index 6 is the Style input. Its named values offer style choices in the input's
+            // menu.
+            var ST_ = (Param_Integer)pManager[6];
+            pManager[6].Optional = true;
+            pManager[0].Optional = true;
+            ST_.AddNamedValue("Style1", 1);
+            ST_.AddNamedValue("Style2", 2);
+            ST_.AddNamedValue("Style3", 3);
+            ST_.AddNamedValue("Style4", 4);
+            pManager.AddColourParameter("color", "color", "color", GH_ParamAccess.item, Color.DeepPink);
+            pManager.AddIntervalParameter("domainX", "domainX", "domainX to Extension line", GH_ParamAccess.item, new Interval(0.85, 1.2));
+            pManager.AddIntervalParameter("domainY", "domainY", "domainY to Irregularities in Y direction per Line", GH_ParamAccess.item, new Interval(0.05, 0.55));
+            pManager.AddIntegerParameter(" Width", "w", " Width", GH_ParamAccess.item ,2);
+
+         
+
+        }
+        
+        protected override void RegisterOutputParams(GH_OutputParamManager pManager)
+        {
+            pManager.AddCurveParameter("RefCurve","RCurve", "RefCurve", GH_ParamAccess.item);
+            pManager.AddGenericParameter("Sketch", "Sketch", "Sketch", GH_ParamAccess.list);
+            pManager.AddCurveParameter("sketchline", "Skline", "sketchline", GH_ParamAccess.list);
+        }
+
+        /// <summary>
+        /// The preview lists accumulate across SolveInstance calls, because prvc appends to them.
+        /// They are cleared once per solution here so old strokes are not drawn again.
+        /// </summary>
+        protected override void BeforeSolveInstance()
+        {
+            _clip = BoundingBox.Empty;
+            _curves.Clear();
+            _colors.Clear();
+            _widths.Clear();
+        }
+
+        protected override void SolveInstance(IGH_DataAccess da)
+        {
+            List<GeometryBase>Sketch= new List<GeometryBase>();
+            List<Curve> CrvList = new List<Curve>();
+            List<Curve>Pv = new List<Curve>();
+            double inetypeScle =3.5733;
+            double Rfilp = 0.50;
+            double Exx = 1.3;
+            double Solvfct = 1.36;
+            int typetype = 1;
+            Color col = default(Color);
+            Interval domainX = new Interval(1.0, 2.0) ;
+            Interval domainY = new Interval(1.0, 2.0);
+            int Width = 2;
+            // GetDataList reports false when the optional input 0 has no data. In that case the
+            // built-in style chosen by input 6 supplies the sample strokes.
+            bool hasSketchline = da.GetDataList((0), CrvList);
+            da.GetDataList((1), Pv);
+            da.GetData(2, ref inetypeScle);
+            da.GetData(3, ref Rfilp);
+            da.GetData(4, ref Exx);
+            da.GetData(5, ref Solvfct);
+            da.GetData(6, ref typetype);
+            da.GetData(7, ref col);
+            da.GetData(8, ref domainX);
+            da.GetData(9, ref domainY);
+            da.GetData(10, ref Width);
+
+            if (!hasSketchline)
+            {
+                var dat = sketch.style(typetype) ;
+                foreach (Curve c in dat) { Sketch.Add(c); }
+
+
+            }
+            else foreach ( var c in CrvList)  Sketch.Add(c) ;
+
+            da.SetDataList((2),Sketch);
+
+            
+           List< PolylineCurve> curves = new List<PolylineCurve>();
+            List<Curve> Pp = new List<Curve>();
+            List<Object> rr = new List<Object>();
+            foreach (var item in Pv)
+            {   curves.Add(((dynamic)CrTopl(item, inetypeScle, inetypeScle)).AllData()[0]);
+            }
+
+            foreach (var item in curves)
+            { 
+                
+                // Explode returns all outputs, and index 0 is the segments tree. Each segment
+                // becomes one place where a stroke is drawn.
+                var ret = ((dynamic)Explode(item, true))[0];
+                Grasshopper.DataTree<Object> tree = new Grasshopper.DataTree<Object>();
+                tree = (Grasshopper.DataTree<Object>)(ret);
+                var list = tree.AllData();
+                foreach (var i in list)
+                    Pp.Add(i as Curve);
+
+            }
+
+            List<Curve> List;
+            int P = (int)(Rfilp * Pp.Count());
+            // Picks P distinct segment indices from 0 to Pp.Count - 1. With 10 segments and rflip
+            // 0.55, P is (int)5.5 = 5.
+            var index = random.randomInt(P, (int)Rfilp * 100, new Interval(0, Pp.Count));
+            // The segments at the picked indices come back in List unchanged. The remaining
+            // segments are returned and reversed on the next line, so the picked share keeps its
+            // direction.
+            var l = dispatch(Pp, index, out List);
+            foreach( var t in l) t.Reverse() ;
+
+             // The unreversed picked segments come first and the reversed ones follow. The indices
+             // of poul, list1, list2 and the sketchTree paths all follow this order.
+             var poul = List; 
+            poul.AddRange(l); 
+
+            var RCurv1 = refc.refline(Sketch);
+            Plane plan;
+            RCurv1.FrameAt(0, out plan);
+            Grasshopper.DataTree<GeometryBase> sketchTree = new Grasshopper.DataTree<GeometryBase>();
+            var ok = new List<double>();
+            foreach (var i in poul) ok.Add(i.GetLength());
+            // Segment lengths are scaled linearly into the domain, with the shortest mapped to Min
+            // and the longest to Max. Longer segments are therefore stretched and roughened more.
+            var list1 = refc.remap(ok, domainX) ;
+            List<double> list2 = refc.remap(ok, domainY) ;
+
+            for (int j = 0; j < poul.Count; j++)
+            {
+
+                // Maps geometry laid along the reference line RCurv1 onto this segment, so each
+                // stroke follows the segment's span.
+                FlowSpaceMorph flowSpaceMorph = new FlowSpaceMorph(RCurv1, poul[j], false, false, false);
+
+                // The domain is reset after the morph is built. FrameAt(0.5) is then the
+                // parametric middle, and the scale below is centred there.
+                poul[j].Domain = new Interval(0, 1);
+                poul[j].FrameAt(0.5, out plan);
+                // X stretch is Exx times the remapped length factor, and Y/Z roughness is Solvfct
+                // times its own factor. For example, Exx 1.45 with list1 1.2 gives a stretch of
+                // 1.74.
+                Transform transform = Transform.Scale(plan,(Exx* list1[j]),Solvfct* list2[j], Solvfct*list2[j]) ;
+
+                foreach (GeometryBase item in Sketch)
+                {
+                    var genbas = item.Duplicate();
+                    flowSpaceMorph.Morph(genbas);
+                    genbas.Transform(transform);
+                    // One branch per segment, so every stroke copy of segment j is collected under
+                    // path {j}.
+                    sketchTree.Add(genbas, new GH_Path(j));
+                }
+
+
+
+            }
+            var nn = groupe(sketchTree.AllData());
+            var ggg = RCurv1;
+            var yy = nn;
+            da.SetData(0,ggg);
+            da.SetData(1, yy);
+
+            
+             
+
+            foreach (GeometryBase item in sketchTree.AllData())
+            {
+                prvc(item as Curve,0,col,Width); 
+                 
+            }
+        }
+        public static List<object>dispatch(List<object> list,List<int>index)
+        {
+            List<object> l = list.ToList();
+            List<object> m = new List<object>();
+            List<int> Indexs = index;
+            List<int> A = Indexs.Distinct().ToList();
+            A.Sort();
+            var H = A.ToList();
+            List<int>Items = new List<int>();
+            for (int i = 0; i < H.Count; i++)
+            {
+                // Indices past the end of the list are dropped, so out-of-range entries are
+                // ignored instead of throwing.
+                if (H[i] < list.Count )
+                { Items.Add(H[i]); }
+            }
+          
+            // Items is sorted ascending and holds no duplicates. Each earlier removal shifts later
+            // items down by one, so subtracting i keeps the index pointing at the intended
+            // element. For example, Items {2, 5} removes index 2 and then index 4.
+            for (int i = 0; i < Items.Count; i++) list.RemoveAt(Items[i]-i);
+
+
+
+                foreach (int i in Items) m.Add(l[i]);
+            return list;
+        }
+        public static List<Curve> dispatch(List<Curve> list, List<int> index, out List<Curve> lisitem)
+        {
+            List<Curve> l = list.ToList();
+            List<Curve> m = new List<Curve>();
+            List<int> Indexs = index;
+            List<int> A = Indexs.Distinct().ToList();
+            A.Sort();
+            var H = A;
+            List<int> Items = new List<int>();
+            for (int i = 0; i < H.Count; i++)
+            {
+                if (H[i] < list.Count )
+                { Items.Add(H[i]); }
+            }
+
+            // Same shifted removal as the object overload: Items is sorted and distinct, so
+            // Items[i] - i still points at the original element.
+            for (int i = 0; i < Items.Count; i++) list.RemoveAt(Items[i] - i);
+
+
+
+            // l is a copy taken before any removal, so the original indices still resolve here.
+            foreach (int i in Items) m.Add(l[i]);
+            lisitem = m;
+            return list;
+        }
+
+        object groupe(List<GeometryBase> geos)
+        {
+            
+            List<IGH_GeometricGoo> list2 = new List<IGH_GeometricGoo>();
+            foreach (GeometryBase geo in geos)
+                list2.Add(GH_Convert.ToGeometricGoo(geo));
+            GH_GeometryGroup  group = new GH_GeometryGroup();
+            group.Objects.AddRange(list2);
+            return group;
+        }
+
+       
+        public static object CrTopl(Curve crv, double e1, double e2)
+        {
+            // Runs the built-in CurveToPolyline component by name. The result is null when that
+            // component is not found.
+            var fun = Components.FindComponent("CurveToPolyline");
+            object[] inputs = { crv, 0, 0, e1, e2 };
+            if (fun != null)
+            {
+
+                string[] output_names;
+                object[] results = fun.Evaluate(inputs, true, out output_names);
+#pragma warning disable CS0219
+                object GroupedItem = (object)results[0];
+
+                return GroupedItem;
+            }
+            return null;
+        }
+
+        public static object Explode(Curve crv, bool res)
+        {
+            // Returns every output of the Explode component. Callers index into the array to reach
+            // the output they need.
+            var fun = Components.FindComponent("Explode");
+            object[] inputs = { crv, res };
+            if (fun != null)
+            {
+
+                string[] output_names;
+                object[] results = (object[])fun.Evaluate(inputs, true, out output_names);
+#pragma warning disable CS0219
+                var segcrv = results;
+
+                return segcrv;
+            }
+            return null;
+        }
+
+
+
+         public static class refc
+        {
+            public static void bbx(List<GeometryBase> geometry, Plane plan, bool union, int index, out object BBX, out List<Curve> CrvBBX)
+            {
+                var ri = geometry;
+
+                var BBox = new Box();
+                BoundingBox Uni = BoundingBox.Unset;
+                List<Box> arr = new List<Box>();
+                BoundingBox Pt = BoundingBox.Unset;
+                List<Box> Pt2 = new List<Box>();
+
+
+                for (int i = 0; i < ri.Count(); i++)
+                {
+                    // Each box is the item's box in the given plane. Pt collects their union for
+                    // the single-box case.
+                    Uni = ri[i].GetBoundingBox(plan, out BBox);
+               
+                    Pt.Union(Uni);
+                    arr.Add(BBox);
+                }
+                if (union)
+                {
+                    // The union box takes its orientation from the first item's box, so at least
+                    // one item is required.
+                    Plane pln = arr[0].Plane;
+                    Box bx_ = new Box(Pt);
+
+                    bx_.Transform(Transform.PlaneToPlane(Plane.WorldXY, pln));
+                    Pt2.Add(bx_);
+
+                }
+                else
+                {
+                    Pt2 = arr;
+
+                }
+                BBX = Pt2;
+
+                List<Curve> ComonCrv = new List<Curve> ();
+                List<Point3d> BbxPt = new List<Point3d>();
+                for (int i = 0; i < Pt2.Count(); i++)
+                    {
+                       double Vv = Pt2[i].Volume;
+                        // A flat box has no volume and cannot be used as a solid face. Its first
+                        // five corners are joined into a polyline outline instead.
+                        if (Vv != 0)
+                        {
+                           BrepEdgeList  go_ = Pt2[i].ToBrep().Faces.ExtractFace(index).Edges;
+                            var jo = Curve.JoinCurves(go_);
+                            ComonCrv.Add(jo[0]);
+
+                        }
+                        else
+                        {
+                            var pt = Pt2[i].GetCorners().ToArray() ;
+                            for (int j = 0; j < 5; j++)
+                            { BbxPt.Add(pt[j]); }
+                            var rs = new Polyline(BbxPt).ToNurbsCurve()
+                            ;
+                            ComonCrv.Add(rs);
+                            BbxPt=new List<Point3d>();
+                        }
+
+                    }
+
+                CrvBBX= ComonCrv;
+            }
+
+            public static List<double> remap(List<double> list, Interval Target )
+            {
+                List < double > self = new List<double>();
+               
+
+
+                                double Dom = list.Max() -list.Min();
+
+                foreach (double item in list)
+                {
+                    double DD = item;
+                    // Linear rescale from [min, max] of the list into [Target.Min, Target.Max].
+                    // For example, lengths 2, 4, 6 into (0.85, 1.2) give 0.85, 1.025, 1.2.
+                    self.Add((((DD - list.Min() ) / Dom) * (Target.Max - Target.Min) + (double)Target.Min));
+                }
+
+
+                // A reversed interval reverses the order of the results, not the mapping itself.
+                if (Target.T0 > Target.T1)
+                    self.Reverse();
+
+                return self;
+            }
+            public static  object FlipCurve( Curve crv,Curve guid)
+            {
+                var fun = Components.FindComponent("FlipCurve");
+                object[] inputs = { crv, guid };
+                if (fun != null)
+                {
+
+                    string[] output_names;
+                    object[] results = fun.Evaluate(inputs, true, out output_names);
+#pragma warning disable CS0219
+                    object GroupedItem = (object)results[0];
+
+                    return GroupedItem;
+                }
+                return null;
+            }
+
+            public static List<Line> sortline(Line[] seg)
+            {
+                List<double> sxc = new List<double>();
+                List<int> position = new List<int>();
+                List<Line> Re = new List<Line>();
+                foreach ( var item in seg)
+                    sxc.Add(item.Length);
+                List<double> sSxc = sxc.ToList(); sSxc.Sort();
+                // IndexOf returns the first match, so segments of equal length all map to the
+                // first of them.
+                foreach (var item in sSxc)
+                    position.Add(sxc.IndexOf(item));
+                foreach (var item in position)
+                    Re.Add(seg[item]);
+                return Re;
+                
+            }
+
+            public static object sorta(List<Point3d> B, Curve D)
+            {
+                // Output 1 of SortAlongCurve holds the original indices in sorted order, and sort
+                // uses it to reorder the geometry list.
+                var fun = Components.FindComponent("SortAlongCurve");
+                object[] inputs = { B, D };
+                if (fun != null)
+                {
+
+                    string[] output_names;
+              object[] results = (object[])fun.Evaluate(inputs, true, out output_names);
+#pragma warning disable CS0219
+                   var segcrv = results;
+
+                    return segcrv;
+                }
+                return null;
+            }
+
+
+            public static List<GeometryBase> sort(List<GeometryBase> list, List<Point3d> Points, Curve Curve)
+            {
+               List<GeometryBase> L = new List<GeometryBase>();
+
+                var s = ((dynamic)sorta(Points, Curve))[1].AllData();
+               
+                foreach (var item in s) L.Add(list[item]);
+
+                return L;
+            }
+
+            public static Line rline(List<Curve> crv)
+            {
+                Interval Domain = new Interval(0, 1);
+                foreach (var item in crv)
+                {
+                    // Resets each curve's domain in place, so callers see their curves
+                    // reparameterised.
+                    item.Domain = Domain;
+                }
+                var rr = new Line(crv[0].PointAt(0), crv[crv.Count - 1].PointAt(1));
+
+                return rr;
+            }
+
+            public static Curve refline(List<GeometryBase> Curve)
+            {
+                object BBX = null;
+
+                List<Rhino.Geometry.Curve> CrvBBX = new List<Rhino.Geometry.Curve>();
+
+
+                // Builds one bounding box around all sketch geometry in WorldXY and takes the
+                // edges of face 4 as a closed outline.
+                bbx(Curve, Plane.WorldXY, true, 4, out BBX, out CrvBBX);
+                var cu = CrvBBX[0];
+                var pll = cu.ToPolyline(RhinoDoc.ActiveDoc.ModelAbsoluteTolerance, RhinoDoc.ActiveDoc.ModelAngleToleranceRadians, 0, 0);
+                var a = pll.ToPolyline();
+
+                var seg = a.GetSegments();
+
+
+                // Segments are sorted ascending by length, so the last one is the longest edge of
+                // the bounding outline.
+                var segssorte = sortline(seg.ToArray());
+                var lo = segssorte[segssorte.Count - 1];
+                var nn = lo.ToNurbsCurve();
+               List<Rhino.Geometry.Curve> cc= new List<Rhino.Geometry.Curve>();
+
+                List<Point3d> pp= new List<Point3d>();
+
+                Interval dom_ = new Interval(0, 1);
+
+                foreach (GeometryBase item in Curve)
+                {
+                    Rhino.Geometry.Curve cr = item as Rhino.Geometry.Curve;
+                    cr.Domain = dom_;
+                    pp.Add(cr.PointAt(0));
+                }
+
+
+                // Orders the sketch curves by their start points along the longest edge, then
+                // flips each curve to run the same way as that edge.
+                var rr = sort(Curve, pp, nn);
+                foreach (var item in rr)
+                {
+                    cc.Add(((dynamic)FlipCurve(item as Rhino.Geometry.Curve, nn)).AllData()[0]);
+
+                }
+
+                var dd = cc;
+                // The reference line runs from the start of the first sorted curve to the end of
+                // the last one. The earlier domain reset to (0, 1) makes PointAt(0) and PointAt(1)
+                // the curve ends.
+                return rline(cc).ToNurbsCurve();
+            }
+
+        }
+
+        public static class random
+        {
+            public static List<double> randomDouble(int n, int seed, Interval domain)
+            {
+                var res = new List<double>();
+                var rnd = new Random(seed);
+                var min = domain.Min;
+                var max = domain.Max;
+                for (var i = 0; i < n; i++) res.Add(rnd.NextDouble() * (max - min) + min);
+                return res;
+            }
+
+            public static List<int> randomInt(int n, int seed, Interval domain)
+            {
+                var rnd = new Random(seed);
+                var upper = (int)domain.Max;
+                var lower = (int)domain.Min;
+                int range = upper - lower;
+                // Shuffles every integer in [lower, upper) with a seeded generator and takes the
+                // first n. The result has no repeats, and the same seed gives the same picks. If n
+                // exceeds the range, every value in the range is returned.
+                return Enumerable.Range(lower, range).OrderBy(c => rnd.Next()).Take(n).ToList();
+            }
+
+
+
+
+            public static List<double> Sort(List<double> list, bool sort)
+            {
+                // The union of the list with itself removes duplicates, keeping the first
+                // occurrence of each value.
+                List<double> self = list.Union(list).ToList();
+                double Min = self.Min();
+                double Max = self.Max();
+
+                if (sort)
+                    self.Sort();
+
+                return self;
+            }
+            public static List<int> Sort(List<int> list, bool sort)
+            {
+                List<int> self = list.Union(list).ToList();
+                int Min = self.Min();
+                int Max = self.Max();
+
+                if (sort)
+                    self.Sort();
+
+                return self;
+            }
+        }
+        
+        
+        
+
+        #region prvc
+
+        void prvc(Curve curve,int mode,Color Colour,int Width)
+        {
+            
+          var patterns = "" ;
+            
+            // Modes 1 to 3 pick a dash/gap pattern. Mode 0 gives an empty pattern, which draws the
+            // curve whole.
+            if( mode==0) { patterns = ""; }else if (mode == 1){patterns = "0.1 1.0"; }else if (mode == 2) patterns = "1.0"; else { patterns = "1.0 1.0 0.1 1.0"; }
+            
+
+            var pattern = ParseDashPattern(patterns);
+            var curves = ApplyDashPattern(curve, pattern);
+
+
+
+            // The clipping box uses the whole curve, not the individual dashes, so gaps stay
+            // inside it.
+            _clip = BoundingBox.Union(_clip, curve.GetBoundingBox(false));
+
+            foreach (Curve crv in curves)
+            {
+                // _curves, _colors and _widths are parallel lists. Each index must be added to all
+                // three, because the draw loop reads them together.
+                _curves.Add(crv);
+                _colors.Add(Colour);
+                _widths.Add(Width);
+            }
+        }
+       
+        double[] ParseDashPattern(string pattern)
+        {
+            // A null pattern tells ApplyDashPattern to return the curve undivided.
+            if (string.IsNullOrWhiteSpace(pattern))
+                return null;
+
+            var parts = pattern.Split(' ');
+            if (parts == null || parts.Length == 0)
+                return null;
+
+            var pat = new double[parts.Length];
+            for (var i = 0; i < parts.Length; i++)
+            {
+                double num;
+                if (!double.TryParse(parts[i], out num))
+                    throw new Exception(parts[i] + " is a not a valid number.");
+                // A zero or negative dash or gap would stop the loop below from advancing along
+                // the curve.
+                if (num <= 0.0)
+                    throw new Exception("Dashes or gaps must have a strictly positive length.");
+                pat[i] = num;
+            }
+            return pat;
+        }
+        IEnumerable<Curve> ApplyDashPattern(Curve curve, double[] pattern)
+        {
+            if (pattern == null || pattern.Length == 0)
+                return new[] { curve };
+
+            var crv_length = curve.GetLength();
+            var segments = new List<Curve>();
+
+            double start_length = 0.0;
+            double end_length = 0.0;
+            var pattern_number = 0;
+            // Entries alternate as dash then gap, wrapping around the pattern. On a 5-unit curve,
+            // "1.0 1.0 0.1 1.0" yields dashes 0–1, 2–2.1 and 3.1–4.1, and the next start at 5.1
+            // ends the loop. A one-entry pattern uses its value for both the dash and the gap.
+            do
+            {
+                var pat = pattern[pattern_number++];
+                if (pattern_number >= pattern.Length)
+                    pattern_number = 0;
+
+                end_length = start_length + pat;
+                // The last dash is clipped to the curve end so LengthParameter stays within the
+                // curve.
+                if (end_length > crv_length)
+                    end_length = crv_length;
+
+                double sparam, eparam;
+                curve.LengthParameter(start_length, out sparam);
+                curve.LengthParameter(end_length, out eparam);
+                var trim_crv = curve.Trim(sparam, eparam);
+                if (trim_crv != null)
+                    segments.Add(trim_crv);
+
+                var gap = pattern[pattern_number++];
+                if (pattern_number >= pattern.Length)
+                    pattern_number = 0;
+
+                start_length = end_length + gap;
+            } while (start_length < crv_length);
+
+            return segments;
+        }
+
+
+        #endregion
+
+        public override BoundingBox ClippingBox
+        {
+            get { return _clip; }
+        }
+
+        public override void DrawViewportWires(IGH_PreviewArgs args)
+        {
+            // Relies on the three preview lists having equal length.
+            for (var i = 0; i < _curves.Count; i++)
+                args.Display.DrawCurve(_curves[i], _colors[i], _widths[i]);
+        }
+
+       
+        protected override System.Drawing.Bitmap Icon
+        {
+            get { return Properties.Resources.sketch; }
+        }
+
+        public override Guid ComponentGuid
+        {
+            get { return new Guid("E6C75A56-09A4-4C7B-AC30-03ADD360C1CD"); }
+        }
+    }
+}
