@@ -7,11 +7,9 @@ using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
 using Rhino.Geometry.Collections;
 using System.Collections;
-using Grasshopper.GUI.Canvas;
 using Rhino;
 using Grasshopper.Kernel.Data;
 using Grasshopper.Kernel.Parameters;
-using Grasshopper.Kernel.Parameters.Hints;
 using Rhino.NodeInCode;
 using Rhino.Geometry.Morphs;
 
@@ -597,6 +595,43 @@ namespace Sketch
                     self.Sort();
 
                 return self;
+            }
+        }
+
+        /// <summary>
+        /// The built-in sample strokes, used when input 0 "sketchline" has no data.
+        /// </summary>
+        public static class sketch
+        {
+            // One array a stroke: its start X, its end X, then the Y of its points, evenly spaced
+            // from start to end.
+            static readonly double[][][] styles =
+            {
+                new[] { new[] { 0, 1, 0, 0.02, -0.01, 0.03, 0.01 },
+                        new[] { 0.04, 0.97, 0.09, 0.12, 0.1, 0.13 } },
+                new[] { new[] { 0, 0.9, 0, -0.03, 0.02, 0 },
+                        new[] { 0.1, 1, 0.06, 0.08, 0.05, 0.09, 0.07 },
+                        new[] { 0.02, 0.95, 0.14, 0.11, 0.15 } },
+                new[] { new[] { 0, 0.5, 0, 0.02, 0.01 },
+                        new[] { 0.45, 1, 0.02, 0, 0.03 },
+                        new[] { 0.05, 0.6, 0.08, 0.1, 0.07 },
+                        new[] { 0.5, 0.98, 0.09, 0.06, 0.1 } },
+                new[] { new[] { 0, 1, 0, 0.06, -0.04, 0.05, -0.03, 0.02 },
+                        new[] { 0.03, 0.99, 0.12, 0.05, 0.15, 0.08 } },
+            };
+
+            public static List<Curve> style(int type)
+            {
+                var strokes = styles[type >= 1 && type <= 4 ? type - 1 : 0];
+                List<Curve> res = new List<Curve>();
+                foreach (var s in strokes)
+                {
+                    List<Point3d> pts = new List<Point3d>();
+                    for (int i = 2; i < s.Length; i++)
+                        pts.Add(new Point3d(s[0] + (s[1] - s[0]) * (i - 2) / (s.Length - 3), s[i], 0));
+                    res.Add(new Polyline(pts).ToNurbsCurve());
+                }
+                return res;
             }
         }
         
