@@ -146,13 +146,13 @@ namespace Sketch
             // Picks P distinct segment indices from 0 to Pp.Count - 1. With 10 segments and rflip
             // 0.55, P is (int)5.5 = 5.
             var index = random.randomInt(P, (int)Rfilp * 100, new Interval(0, Pp.Count));
-            // The segments at the picked indices come back in List unchanged. The remaining
-            // segments are returned and reversed on the next line, so the picked share keeps its
-            // direction.
+            // The segments at the picked indices come back in List and are reversed on the next
+            // line, so the picked share runs the other way. The remaining segments are returned
+            // and keep their direction.
             var l = dispatch(Pp, index, out List);
-            foreach( var t in l) t.Reverse() ;
+            foreach( var t in List) t.Reverse() ;
 
-             // The unreversed picked segments come first and the reversed ones follow. The indices
+             // The reversed picked segments come first and the unreversed ones follow. The indices
              // of poul, list1, list2 and the sketchTree paths all follow this order.
              var poul = List; 
             poul.AddRange(l); 
@@ -163,8 +163,9 @@ namespace Sketch
             Grasshopper.DataTree<GeometryBase> sketchTree = new Grasshopper.DataTree<GeometryBase>();
             var ok = new List<double>();
             foreach (var i in poul) ok.Add(i.GetLength());
-            // Segment lengths are scaled linearly into the domain, with the shortest mapped to Min
-            // and the longest to Max. Longer segments are therefore stretched and roughened more.
+            // Segment lengths are scaled linearly into the domain, with the shortest mapped to T0
+            // and the longest to T1. With the default domains, longer segments are therefore
+            // stretched and roughened more.
             var list1 = refc.remap(ok, domainX) ;
             List<double> list2 = refc.remap(ok, domainY) ;
 
@@ -399,15 +400,11 @@ namespace Sketch
                 foreach (double item in list)
                 {
                     double DD = item;
-                    // Linear rescale from [min, max] of the list into [Target.Min, Target.Max].
-                    // For example, lengths 2, 4, 6 into (0.85, 1.2) give 0.85, 1.025, 1.2.
-                    self.Add((((DD - list.Min() ) / Dom) * (Target.Max - Target.Min) + (double)Target.Min));
+                    // Linear rescale from [min, max] of the list into [Target.T0, Target.T1].
+                    // For example, lengths 2, 4, 6 into (0.85, 1.2) give 0.85, 1.025, 1.2, and
+                    // into (1.2, 0.85) give 1.2, 1.025, 0.85.
+                    self.Add((((DD - list.Min() ) / Dom) * (Target.T1 - Target.T0) + (double)Target.T0));
                 }
-
-
-                // A reversed interval reverses the order of the results, not the mapping itself.
-                if (Target.T0 > Target.T1)
-                    self.Reverse();
 
                 return self;
             }
@@ -435,11 +432,8 @@ namespace Sketch
                 List<Line> Re = new List<Line>();
                 foreach ( var item in seg)
                     sxc.Add(item.Length);
-                List<double> sSxc = sxc.ToList(); sSxc.Sort();
-                // IndexOf returns the first match, so segments of equal length all map to the
-                // first of them.
-                foreach (var item in sSxc)
-                    position.Add(sxc.IndexOf(item));
+                // A stable sort by length: each segment once, equal lengths in their first order.
+                position = Enumerable.Range(0, seg.Length).OrderBy(i => sxc[i]).ToList();
                 foreach (var item in position)
                     Re.Add(seg[item]);
                 return Re;

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Rhino.Geometry;
@@ -43,6 +44,21 @@ namespace Sketch.Tests
             Assert.Equal(5, bottom.Count);
             Assert.Equal(bottom[0], bottom[4]);
             Assert.Equal(new[] { P(0, 0), P(0, 1), P(2, 0), P(2, 1) }, bottom.Take(4).OrderBy(p => p.X).ThenBy(p => p.Y));
+        }
+
+        [Fact]
+        public void RemapPutsTheShortestOnT0AndTheLongestOnT1()
+        {
+            var lengths = new List<double> { 2, 6, 4 };
+            Assert.Equal(new[] { 1.2, 0.85, 1.025 }, SketchComponent.refc.remap(lengths, new Interval(1.2, 0.85)).Select(f => Math.Round(f, 9)));
+            Assert.Equal(new[] { 0.85, 1.2, 1.025 }, SketchComponent.refc.remap(lengths, new Interval(0.85, 1.2)).Select(f => Math.Round(f, 9)));
+        }
+
+        [Fact]
+        public void SortlineGivesEachSegmentOnceShortestFirst()
+        {
+            var sides = new Polyline(new[] { P(0, 0), P(3, 0), P(3, 1), P(0, 1), P(0, 0) }).GetSegments();
+            Assert.Equal(new[] { sides[1], sides[3], sides[0], sides[2] }, SketchComponent.refc.sortline(sides));
         }
     }
 }

@@ -62,5 +62,22 @@ namespace Sketch.Tests
             }
             Assert.NotEqual(SketchComponent.sketch.style(1).Count, SketchComponent.sketch.style(2).Count);
         }
+
+        [Fact]
+        public void RflipReversesItsShareOfTheSegments()
+        {
+            var stroke = Curve(0, 0, 0.5, 0.05, 1, 0);
+            var target = new Polyline(new[] { P(0, 0), P(5, 0), P(5, 3), P(12, 3), P(12, 9) });
+            var component = Solve("sketchline", stroke, "Sk", target.ToNurbsCurve(), "ltscle", 100.0, "rflip", 0.25);
+            // The way the stroke runs, taken along the reference curve.
+            var way = Math.Sign(Dot(Chord(stroke), Chord((Curve)component.Params.Output[0].Data.Single())));
+            var against = target.GetSegments().Count(s =>
+            {
+                var middle = (s.From + s.To) * 0.5;
+                var copy = Group(component).OrderBy(c => Middle(c).DistanceTo(middle)).First();
+                return Math.Sign(Dot(Chord(copy), s.To - s.From)) != way;
+            });
+            Assert.Equal(1, against);
+        }
     }
 }
