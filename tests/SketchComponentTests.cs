@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
+using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
+using Rhino.Display;
 using Rhino.Geometry;
 using Xunit;
 using static Sketch.Tests.Shapes;
@@ -78,6 +81,19 @@ namespace Sketch.Tests
                 return Math.Sign(Dot(Chord(copy), s.To - s.From)) != way;
             });
             Assert.Equal(1, against);
+        }
+
+        [Fact]
+        public void PreviewDrawsEveryCopyInTheChosenColourAndWidth()
+        {
+            var component = Solve("Sk", Curve(0, 0, 10, 0, 10, 4), "color", Color.Teal, "w", 5);
+            var display = new DisplayPipeline(new Bitmap(100, 100), component.ClippingBox);
+            component.DrawViewportWires(new GH_PreviewArgs(display));
+            var copies = Group(component);
+            Assert.Equal(copies, display.Drawn.Select(d => d.Item1));
+            Assert.All(display.Drawn, d => Assert.Equal(Tuple.Create(Color.Teal, 5), Tuple.Create(d.Item2, d.Item3)));
+            var clip = component.ClippingBox;
+            Assert.All(copies, c => Assert.Equal(clip, BoundingBox.Union(clip, c.GetBoundingBox(true))));
         }
     }
 }
