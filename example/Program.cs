@@ -95,7 +95,8 @@ namespace Example
                 return int.Parse(text, CultureInfo.InvariantCulture);
             if (type == typeof(Color))
                 return Color.FromName(text);
-            return new Interval(Numbers(text)[0], Numbers(text)[1]);
+            var minMax = Numbers(text);
+            return new Interval(minMax[0], minMax[1]);
         }
 
         static double[] Numbers(string text)

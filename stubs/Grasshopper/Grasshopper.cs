@@ -332,9 +332,10 @@ namespace Rhino.NodeInCode
                 {
                     var d = s.To - s.From;
                     var f = Math.Max(0, Math.Min(1, Point3d.Dot(p - s.From, d) / Point3d.Dot(d, d)));
-                    if (p.DistanceTo(s.From + d * f) < distance)
+                    var closest = p.DistanceTo(s.From + d * f);
+                    if (closest < distance)
                     {
-                        distance = p.DistanceTo(s.From + d * f);
+                        distance = closest;
                         best = start + f * s.Length;
                     }
                     start += s.Length;
