@@ -402,8 +402,9 @@ namespace Sketch
                     double DD = item;
                     // Linear rescale from [min, max] of the list into [Target.T0, Target.T1].
                     // For example, lengths 2, 4, 6 into (0.85, 1.2) give 0.85, 1.025, 1.2, and
-                    // into (1.2, 0.85) give 1.2, 1.025, 0.85.
-                    self.Add((((DD - list.Min() ) / Dom) * (Target.T1 - Target.T0) + (double)Target.T0));
+                    // into (1.2, 0.85) give 1.2, 1.025, 0.85. When all lengths are equal within the
+                    // model tolerance, each one is the shortest and gives T0.
+                    self.Add(((Dom > RhinoDoc.ActiveDoc.ModelAbsoluteTolerance ? (DD - list.Min() ) / Dom : 0) * (Target.T1 - Target.T0) + (double)Target.T0));
                 }
 
                 return self;
