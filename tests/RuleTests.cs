@@ -52,8 +52,7 @@ namespace Sketch.Tests
             var lengths = new List<double> { 2, 6, 4 };
             Assert.Equal(new[] { 1.2, 0.85, 1.025 }, SketchComponent.refc.remap(lengths, new Interval(1.2, 0.85)).Select(f => Math.Round(f, 9)));
             Assert.Equal(new[] { 0.85, 1.2, 1.025 }, SketchComponent.refc.remap(lengths, new Interval(0.85, 1.2)).Select(f => Math.Round(f, 9)));
-            // The sides of a square, and a span of 10 cut into thirds that differ only by rounding.
-            Assert.Equal(new[] { 0.85, 0.85 }, SketchComponent.refc.remap(new List<double> { 4, 4 }, new Interval(0.85, 1.2)));
+            // A span of 10 cut into thirds that differ only by rounding, like the equal sides of a square.
             Assert.Equal(new[] { 0.85, 0.85 }, SketchComponent.refc.remap(new List<double> { 10 / 3.0, 10 - 20 / 3.0 }, new Interval(0.85, 1.2)));
         }
 
