@@ -122,7 +122,6 @@ namespace Sketch
             
            List< PolylineCurve> curves = new List<PolylineCurve>();
             List<Curve> Pp = new List<Curve>();
-            List<Object> rr = new List<Object>();
             foreach (var item in Pv)
             {   curves.Add(((dynamic)CrTopl(item, inetypeScle, inetypeScle)).AllData()[0]);
             }
@@ -133,8 +132,7 @@ namespace Sketch
                 // Explode returns all outputs, and index 0 is the segments tree. Each segment
                 // becomes one place where a stroke is drawn.
                 var ret = ((dynamic)Explode(item, true))[0];
-                Grasshopper.DataTree<Object> tree = new Grasshopper.DataTree<Object>();
-                tree = (Grasshopper.DataTree<Object>)(ret);
+                var tree = (Grasshopper.DataTree<Object>)ret;
                 var list = tree.AllData();
                 foreach (var i in list)
                     Pp.Add(i as Curve);
@@ -198,11 +196,8 @@ namespace Sketch
 
 
             }
-            var nn = groupe(sketchTree.AllData());
-            var ggg = RCurv1;
-            var yy = nn;
-            da.SetData(0,ggg);
-            da.SetData(1, yy);
+            da.SetData(0, RCurv1);
+            da.SetData(1, groupe(sketchTree.AllData()));
 
             
              
@@ -215,19 +210,15 @@ namespace Sketch
         }
         public static List<object>dispatch(List<object> list,List<int>index)
         {
-            List<object> l = list.ToList();
-            List<object> m = new List<object>();
-            List<int> Indexs = index;
-            List<int> A = Indexs.Distinct().ToList();
+            List<int> A = index.Distinct().ToList();
             A.Sort();
-            var H = A.ToList();
             List<int>Items = new List<int>();
-            for (int i = 0; i < H.Count; i++)
+            for (int i = 0; i < A.Count; i++)
             {
                 // Indices past the end of the list are dropped, so out-of-range entries are
                 // ignored instead of throwing.
-                if (H[i] < list.Count )
-                { Items.Add(H[i]); }
+                if (A[i] < list.Count )
+                { Items.Add(A[i]); }
             }
           
             // Items is sorted ascending and holds no duplicates. Each earlier removal shifts later
@@ -236,23 +227,19 @@ namespace Sketch
             for (int i = 0; i < Items.Count; i++) list.RemoveAt(Items[i]-i);
 
 
-
-                foreach (int i in Items) m.Add(l[i]);
             return list;
         }
         public static List<Curve> dispatch(List<Curve> list, List<int> index, out List<Curve> lisitem)
         {
             List<Curve> l = list.ToList();
-            List<Curve> m = new List<Curve>();
-            List<int> Indexs = index;
-            List<int> A = Indexs.Distinct().ToList();
+            lisitem = new List<Curve>();
+            List<int> A = index.Distinct().ToList();
             A.Sort();
-            var H = A;
             List<int> Items = new List<int>();
-            for (int i = 0; i < H.Count; i++)
+            for (int i = 0; i < A.Count; i++)
             {
-                if (H[i] < list.Count )
-                { Items.Add(H[i]); }
+                if (A[i] < list.Count )
+                { Items.Add(A[i]); }
             }
 
             // Same shifted removal as the object overload: Items is sorted and distinct, so
@@ -262,8 +249,7 @@ namespace Sketch
 
 
             // l is a copy taken before any removal, so the original indices still resolve here.
-            foreach (int i in Items) m.Add(l[i]);
-            lisitem = m;
+            foreach (int i in Items) lisitem.Add(l[i]);
             return list;
         }
 
@@ -290,10 +276,7 @@ namespace Sketch
 
                 string[] output_names;
                 object[] results = fun.Evaluate(inputs, true, out output_names);
-#pragma warning disable CS0219
-                object GroupedItem = (object)results[0];
-
-                return GroupedItem;
+                return results[0];
             }
             return null;
         }
@@ -308,11 +291,7 @@ namespace Sketch
             {
 
                 string[] output_names;
-                object[] results = (object[])fun.Evaluate(inputs, true, out output_names);
-#pragma warning disable CS0219
-                var segcrv = results;
-
-                return segcrv;
+                return fun.Evaluate(inputs, true, out output_names);
             }
             return null;
         }
@@ -323,8 +302,6 @@ namespace Sketch
         {
             public static void bbx(List<GeometryBase> geometry, Plane plan, bool union, int index, out object BBX, out List<Curve> CrvBBX)
             {
-                var ri = geometry;
-
                 var BBox = new Box();
                 BoundingBox Uni = BoundingBox.Unset;
                 List<Box> arr = new List<Box>();
@@ -332,11 +309,11 @@ namespace Sketch
                 List<Box> Pt2 = new List<Box>();
 
 
-                for (int i = 0; i < ri.Count(); i++)
+                for (int i = 0; i < geometry.Count(); i++)
                 {
                     // Each box is the item's box in the given plane. Pt collects their union for
                     // the single-box case.
-                    Uni = ri[i].GetBoundingBox(plan, out BBox);
+                    Uni = geometry[i].GetBoundingBox(plan, out BBox);
                
                     Pt.Union(Uni);
                     arr.Add(BBox);
@@ -399,12 +376,11 @@ namespace Sketch
 
                 foreach (double item in list)
                 {
-                    double DD = item;
                     // Linear rescale from [min, max] of the list into [Target.T0, Target.T1].
                     // For example, lengths 2, 4, 6 into (0.85, 1.2) give 0.85, 1.025, 1.2, and
                     // into (1.2, 0.85) give 1.2, 1.025, 0.85. When all lengths are equal within the
                     // model tolerance, each one is the shortest and gives T0.
-                    self.Add(((Dom > RhinoDoc.ActiveDoc.ModelAbsoluteTolerance ? (DD - list.Min() ) / Dom : 0) * (Target.T1 - Target.T0) + (double)Target.T0));
+                    self.Add(((Dom > RhinoDoc.ActiveDoc.ModelAbsoluteTolerance ? (item - list.Min() ) / Dom : 0) * (Target.T1 - Target.T0) + Target.T0));
                 }
 
                 return self;
@@ -418,10 +394,7 @@ namespace Sketch
 
                     string[] output_names;
                     object[] results = fun.Evaluate(inputs, true, out output_names);
-#pragma warning disable CS0219
-                    object GroupedItem = (object)results[0];
-
-                    return GroupedItem;
+                    return results[0];
                 }
                 return null;
             }
@@ -429,12 +402,11 @@ namespace Sketch
             public static List<Line> sortline(Line[] seg)
             {
                 List<double> sxc = new List<double>();
-                List<int> position = new List<int>();
                 List<Line> Re = new List<Line>();
                 foreach ( var item in seg)
                     sxc.Add(item.Length);
                 // A stable sort by length: each segment once, equal lengths in their first order.
-                position = Enumerable.Range(0, seg.Length).OrderBy(i => sxc[i]).ToList();
+                var position = Enumerable.Range(0, seg.Length).OrderBy(i => sxc[i]).ToList();
                 foreach (var item in position)
                     Re.Add(seg[item]);
                 return Re;
@@ -451,11 +423,7 @@ namespace Sketch
                 {
 
                     string[] output_names;
-              object[] results = (object[])fun.Evaluate(inputs, true, out output_names);
-#pragma warning disable CS0219
-                   var segcrv = results;
-
-                    return segcrv;
+                    return fun.Evaluate(inputs, true, out output_names);
                 }
                 return null;
             }
@@ -481,9 +449,7 @@ namespace Sketch
                     // reparameterised.
                     item.Domain = Domain;
                 }
-                var rr = new Line(crv[0].PointAt(0), crv[crv.Count - 1].PointAt(1));
-
-                return rr;
+                return new Line(crv[0].PointAt(0), crv[crv.Count - 1].PointAt(1));
             }
 
             public static Curve refline(List<GeometryBase> Curve)
@@ -531,7 +497,6 @@ namespace Sketch
 
                 }
 
-                var dd = cc;
                 // The reference line runs from the start of the first sorted curve to the end of
                 // the last one. The earlier domain reset to (0, 1) makes PointAt(0) and PointAt(1)
                 // the curve ends.
