@@ -123,7 +123,7 @@ namespace Sketch
            List< PolylineCurve> curves = new List<PolylineCurve>();
             List<Curve> Pp = new List<Curve>();
             foreach (var item in Pv)
-            {   curves.Add(((dynamic)CrTopl(item, inetypeScle, inetypeScle)).AllData()[0]);
+            {   curves.Add(((dynamic)CurveToPolyline(item, inetypeScle, inetypeScle)).AllData()[0]);
             }
 
             foreach (var item in curves)
@@ -265,33 +265,33 @@ namespace Sketch
         }
 
        
-        public static object CrTopl(Curve crv, double e1, double e2)
+        public static object CurveToPolyline(Curve crv, double minEdge, double maxEdge)
         {
             // Runs the built-in CurveToPolyline component by name. The result is null when that
             // component is not found.
             var fun = Components.FindComponent("CurveToPolyline");
-            object[] inputs = { crv, 0, 0, e1, e2 };
+            object[] inputs = { crv, 0, 0, minEdge, maxEdge };
             if (fun != null)
             {
 
-                string[] output_names;
-                object[] results = fun.Evaluate(inputs, true, out output_names);
+                string[] warnings;
+                object[] results = fun.Evaluate(inputs, true, out warnings);
                 return results[0];
             }
             return null;
         }
 
-        public static object Explode(Curve crv, bool res)
+        public static object Explode(Curve crv, bool recursive)
         {
             // Returns every output of the Explode component. Callers index into the array to reach
             // the output they need.
             var fun = Components.FindComponent("Explode");
-            object[] inputs = { crv, res };
+            object[] inputs = { crv, recursive };
             if (fun != null)
             {
 
-                string[] output_names;
-                return fun.Evaluate(inputs, true, out output_names);
+                string[] warnings;
+                return fun.Evaluate(inputs, true, out warnings);
             }
             return null;
         }
@@ -385,15 +385,15 @@ namespace Sketch
 
                 return self;
             }
-            public static  object FlipCurve( Curve crv,Curve guid)
+            public static  object FlipCurve( Curve crv,Curve guide)
             {
                 var fun = Components.FindComponent("FlipCurve");
-                object[] inputs = { crv, guid };
+                object[] inputs = { crv, guide };
                 if (fun != null)
                 {
 
-                    string[] output_names;
-                    object[] results = fun.Evaluate(inputs, true, out output_names);
+                    string[] warnings;
+                    object[] results = fun.Evaluate(inputs, true, out warnings);
                     return results[0];
                 }
                 return null;
@@ -413,17 +413,17 @@ namespace Sketch
                 
             }
 
-            public static object sorta(List<Point3d> B, Curve D)
+            public static object SortAlongCurve(List<Point3d> points, Curve curve)
             {
                 // Output 1 of SortAlongCurve holds the original indices in sorted order, and sort
                 // uses it to reorder the geometry list.
                 var fun = Components.FindComponent("SortAlongCurve");
-                object[] inputs = { B, D };
+                object[] inputs = { points, curve };
                 if (fun != null)
                 {
 
-                    string[] output_names;
-                    return fun.Evaluate(inputs, true, out output_names);
+                    string[] warnings;
+                    return fun.Evaluate(inputs, true, out warnings);
                 }
                 return null;
             }
@@ -433,7 +433,7 @@ namespace Sketch
             {
                List<GeometryBase> L = new List<GeometryBase>();
 
-                var s = ((dynamic)sorta(Points, Curve))[1].AllData();
+                var s = ((dynamic)SortAlongCurve(Points, Curve))[1].AllData();
                
                 foreach (var item in s) L.Add(list[item]);
 
