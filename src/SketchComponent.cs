@@ -45,13 +45,13 @@ namespace Sketch
             pManager.AddIntegerParameter("Style", "Style", "Style if 0, or 1 automatic  else custom", GH_ParamAccess.item, 1);
             // Index 6 is the Style input. Its named values offer style choices in the input's
             // menu.
-            var ST_ = (Param_Integer)pManager[6];
+            var styleParam = (Param_Integer)pManager[6];
             pManager[6].Optional = true;
             pManager[0].Optional = true;
-            ST_.AddNamedValue("Style1", 1);
-            ST_.AddNamedValue("Style2", 2);
-            ST_.AddNamedValue("Style3", 3);
-            ST_.AddNamedValue("Style4", 4);
+            styleParam.AddNamedValue("Style1", 1);
+            styleParam.AddNamedValue("Style2", 2);
+            styleParam.AddNamedValue("Style3", 3);
+            styleParam.AddNamedValue("Style4", 4);
             pManager.AddColourParameter("color", "color", "color", GH_ParamAccess.item, Color.DeepPink);
             pManager.AddIntervalParameter("domainX", "domainX", "domainX to Extension line", GH_ParamAccess.item, new Interval(0.85, 1.2));
             pManager.AddIntervalParameter("domainY", "domainY", "domainY to Irregularities in Y direction per Line", GH_ParamAccess.item, new Interval(0.05, 0.55));
@@ -82,27 +82,27 @@ namespace Sketch
 
         protected override void SolveInstance(IGH_DataAccess da)
         {
-            List<GeometryBase>Sketch= new List<GeometryBase>();
-            List<Curve> CrvList = new List<Curve>();
-            List<Curve>Pv = new List<Curve>();
-            double inetypeScle =3.5733;
-            double Rfilp = 0.50;
-            double Exx = 1.3;
-            double Solvfct = 1.36;
-            int typetype = 1;
+            List<GeometryBase>strokes= new List<GeometryBase>();
+            List<Curve> sketchlines = new List<Curve>();
+            List<Curve>targets = new List<Curve>();
+            double linetypeScale =3.5733;
+            double randomFlip = 0.50;
+            double extendX = 1.3;
+            double irregularityY = 1.36;
+            int style = 1;
             Color col = default(Color);
             Interval domainX = new Interval(1.0, 2.0) ;
             Interval domainY = new Interval(1.0, 2.0);
             int Width = 2;
             // GetDataList reports false when the optional input 0 has no data. In that case the
             // built-in style chosen by input 6 supplies the sample strokes.
-            bool hasSketchline = da.GetDataList((0), CrvList);
-            da.GetDataList((1), Pv);
-            da.GetData(2, ref inetypeScle);
-            da.GetData(3, ref Rfilp);
-            da.GetData(4, ref Exx);
-            da.GetData(5, ref Solvfct);
-            da.GetData(6, ref typetype);
+            bool hasSketchline = da.GetDataList(0, sketchlines);
+            da.GetDataList(1, targets);
+            da.GetData(2, ref linetypeScale);
+            da.GetData(3, ref randomFlip);
+            da.GetData(4, ref extendX);
+            da.GetData(5, ref irregularityY);
+            da.GetData(6, ref style);
             da.GetData(7, ref col);
             da.GetData(8, ref domainX);
             da.GetData(9, ref domainY);
@@ -110,23 +110,23 @@ namespace Sketch
 
             if (!hasSketchline)
             {
-                var dat = sketch.style(typetype) ;
-                foreach (Curve c in dat) { Sketch.Add(c); }
+                var dat = sketch.style(style) ;
+                foreach (Curve c in dat) { strokes.Add(c); }
 
 
             }
-            else foreach ( var c in CrvList)  Sketch.Add(c) ;
+            else foreach ( var c in sketchlines)  strokes.Add(c) ;
 
-            da.SetDataList((2),Sketch);
+            da.SetDataList(2, strokes);
 
             
-           List< PolylineCurve> curves = new List<PolylineCurve>();
-            List<Curve> Pp = new List<Curve>();
-            foreach (var item in Pv)
-            {   curves.Add(((dynamic)CurveToPolyline(item, inetypeScle, inetypeScle)).AllData()[0]);
+           List< PolylineCurve> polylines = new List<PolylineCurve>();
+            List<Curve> segments = new List<Curve>();
+            foreach (var item in targets)
+            {   polylines.Add(((dynamic)CurveToPolyline(item, linetypeScale, linetypeScale)).AllData()[0]);
             }
 
-            foreach (var item in curves)
+            foreach (var item in polylines)
             { 
                 
                 // Explode returns all outputs, and index 0 is the segments tree. Each segment
@@ -135,68 +135,68 @@ namespace Sketch
                 var tree = (Grasshopper.DataTree<Object>)ret;
                 var list = tree.AllData();
                 foreach (var i in list)
-                    Pp.Add(i as Curve);
+                    segments.Add(i as Curve);
 
             }
 
-            List<Curve> List;
-            int P = (int)(Rfilp * Pp.Count());
-            // Picks P distinct segment indices from 0 to Pp.Count - 1. With 10 segments and rflip
-            // 0.55, P is (int)5.5 = 5.
-            var index = random.randomInt(P, (int)Rfilp * 100, new Interval(0, Pp.Count));
-            // The segments at the picked indices come back in List and are reversed on the next
+            List<Curve> flipped;
+            int flipCount = (int)(randomFlip * segments.Count());
+            // Picks flipCount distinct segment indices from 0 to segments.Count - 1. With 10
+            // segments and rflip 0.55, flipCount is (int)5.5 = 5.
+            var index = random.randomInt(flipCount, (int)randomFlip * 100, new Interval(0, segments.Count));
+            // The segments at the picked indices come back in flipped and are reversed on the next
             // line, so the picked share runs the other way. The remaining segments are returned
             // and keep their direction.
-            var l = dispatch(Pp, index, out List);
-            foreach( var t in List) t.Reverse() ;
+            var kept = dispatch(segments, index, out flipped);
+            foreach( var t in flipped) t.Reverse() ;
 
              // The reversed picked segments come first and the unreversed ones follow. The indices
-             // of poul, list1, list2 and the sketchTree paths all follow this order.
-             var poul = List; 
-            poul.AddRange(l); 
+             // of ordered, factorsX, factorsY and the sketchTree paths all follow this order.
+             var ordered = flipped; 
+            ordered.AddRange(kept); 
 
-            var RCurv1 = refc.refline(Sketch);
-            Plane plan;
-            RCurv1.FrameAt(0, out plan);
+            var refCurve = refc.refline(strokes);
+            Plane plane;
+            refCurve.FrameAt(0, out plane);
             Grasshopper.DataTree<GeometryBase> sketchTree = new Grasshopper.DataTree<GeometryBase>();
-            var ok = new List<double>();
-            foreach (var i in poul) ok.Add(i.GetLength());
+            var lengths = new List<double>();
+            foreach (var i in ordered) lengths.Add(i.GetLength());
             // Segment lengths are scaled linearly into the domain, with the shortest mapped to T0
             // and the longest to T1. With the default domains, longer segments are therefore
             // stretched and roughened more.
-            var list1 = refc.remap(ok, domainX) ;
-            List<double> list2 = refc.remap(ok, domainY) ;
+            var factorsX = refc.remap(lengths, domainX) ;
+            List<double> factorsY = refc.remap(lengths, domainY) ;
 
-            for (int j = 0; j < poul.Count; j++)
+            for (int j = 0; j < ordered.Count; j++)
             {
 
-                // Maps geometry laid along the reference line RCurv1 onto this segment, so each
+                // Maps geometry laid along the reference line refCurve onto this segment, so each
                 // stroke follows the segment's span.
-                FlowSpaceMorph flowSpaceMorph = new FlowSpaceMorph(RCurv1, poul[j], false, false, false);
+                FlowSpaceMorph flowSpaceMorph = new FlowSpaceMorph(refCurve, ordered[j], false, false, false);
 
                 // The domain is reset after the morph is built. FrameAt(0.5) is then the
                 // parametric middle, and the scale below is centred there.
-                poul[j].Domain = new Interval(0, 1);
-                poul[j].FrameAt(0.5, out plan);
-                // X stretch is Exx times the remapped length factor, and Y/Z roughness is Solvfct
-                // times its own factor. For example, Exx 1.45 with list1 1.2 gives a stretch of
-                // 1.74.
-                Transform transform = Transform.Scale(plan,(Exx* list1[j]),Solvfct* list2[j], Solvfct*list2[j]) ;
+                ordered[j].Domain = new Interval(0, 1);
+                ordered[j].FrameAt(0.5, out plane);
+                // X stretch is extendX times the remapped length factor, and Y/Z roughness is
+                // irregularityY times its own factor. For example, extendX 1.45 with factorsX 1.2
+                // gives a stretch of 1.74.
+                Transform transform = Transform.Scale(plane,(extendX* factorsX[j]),irregularityY* factorsY[j], irregularityY*factorsY[j]) ;
 
-                foreach (GeometryBase item in Sketch)
+                foreach (GeometryBase item in strokes)
                 {
-                    var genbas = item.Duplicate();
-                    flowSpaceMorph.Morph(genbas);
-                    genbas.Transform(transform);
+                    var copy = item.Duplicate();
+                    flowSpaceMorph.Morph(copy);
+                    copy.Transform(transform);
                     // One branch per segment, so every stroke copy of segment j is collected under
                     // path {j}.
-                    sketchTree.Add(genbas, new GH_Path(j));
+                    sketchTree.Add(copy, new GH_Path(j));
                 }
 
 
 
             }
-            da.SetData(0, RCurv1);
+            da.SetData(0, refCurve);
             da.SetData(1, groupe(sketchTree.AllData()));
 
             
