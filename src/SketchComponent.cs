@@ -69,7 +69,7 @@ namespace Sketch
         }
 
         /// <summary>
-        /// The preview lists accumulate across SolveInstance calls, because prvc appends to them.
+        /// The preview lists accumulate across SolveInstance calls, because preview appends to them.
         /// They are cleared once per solution here so old strokes are not drawn again.
         /// </summary>
         protected override void BeforeSolveInstance()
@@ -155,7 +155,7 @@ namespace Sketch
              var ordered = flipped; 
             ordered.AddRange(kept); 
 
-            var refCurve = refc.refline(strokes);
+            var refCurve = reference.refline(strokes);
             Plane plane;
             refCurve.FrameAt(0, out plane);
             Grasshopper.DataTree<GeometryBase> sketchTree = new Grasshopper.DataTree<GeometryBase>();
@@ -164,8 +164,8 @@ namespace Sketch
             // Segment lengths are scaled linearly into the domain, with the shortest mapped to T0
             // and the longest to T1. With the default domains, longer segments are therefore
             // stretched and roughened more.
-            var factorsX = refc.remap(lengths, domainX) ;
-            List<double> factorsY = refc.remap(lengths, domainY) ;
+            var factorsX = reference.remap(lengths, domainX) ;
+            List<double> factorsY = reference.remap(lengths, domainY) ;
 
             for (int j = 0; j < ordered.Count; j++)
             {
@@ -197,28 +197,28 @@ namespace Sketch
 
             }
             da.SetData(0, refCurve);
-            da.SetData(1, groupe(sketchTree.AllData()));
+            da.SetData(1, group(sketchTree.AllData()));
 
             
              
 
             foreach (GeometryBase item in sketchTree.AllData())
             {
-                prvc(item as Curve,0,col,Width); 
+                preview(item as Curve,0,col,Width); 
                  
             }
         }
         public static List<object>dispatch(List<object> list,List<int>index)
         {
-            List<int> A = index.Distinct().ToList();
-            A.Sort();
+            List<int> indices = index.Distinct().ToList();
+            indices.Sort();
             List<int>Items = new List<int>();
-            for (int i = 0; i < A.Count; i++)
+            for (int i = 0; i < indices.Count; i++)
             {
                 // Indices past the end of the list are dropped, so out-of-range entries are
                 // ignored instead of throwing.
-                if (A[i] < list.Count )
-                { Items.Add(A[i]); }
+                if (indices[i] < list.Count )
+                { Items.Add(indices[i]); }
             }
           
             // Items is sorted ascending and holds no duplicates. Each earlier removal shifts later
@@ -229,17 +229,17 @@ namespace Sketch
 
             return list;
         }
-        public static List<Curve> dispatch(List<Curve> list, List<int> index, out List<Curve> lisitem)
+        public static List<Curve> dispatch(List<Curve> list, List<int> index, out List<Curve> picked)
         {
-            List<Curve> l = list.ToList();
-            lisitem = new List<Curve>();
-            List<int> A = index.Distinct().ToList();
-            A.Sort();
+            List<Curve> copy = list.ToList();
+            picked = new List<Curve>();
+            List<int> indices = index.Distinct().ToList();
+            indices.Sort();
             List<int> Items = new List<int>();
-            for (int i = 0; i < A.Count; i++)
+            for (int i = 0; i < indices.Count; i++)
             {
-                if (A[i] < list.Count )
-                { Items.Add(A[i]); }
+                if (indices[i] < list.Count )
+                { Items.Add(indices[i]); }
             }
 
             // Same shifted removal as the object overload: Items is sorted and distinct, so
@@ -248,12 +248,12 @@ namespace Sketch
 
 
 
-            // l is a copy taken before any removal, so the original indices still resolve here.
-            foreach (int i in Items) lisitem.Add(l[i]);
+            // copy is taken before any removal, so the original indices still resolve here.
+            foreach (int i in Items) picked.Add(copy[i]);
             return list;
         }
 
-        object groupe(List<GeometryBase> geos)
+        object group(List<GeometryBase> geos)
         {
             
             List<IGH_GeometricGoo> list2 = new List<IGH_GeometricGoo>();
@@ -298,7 +298,7 @@ namespace Sketch
 
 
 
-         public static class refc
+         public static class reference
         {
             public static void bbx(List<GeometryBase> geometry, Plane plan, bool union, int index, out object BBX, out List<Curve> CrvBBX)
             {
@@ -598,9 +598,9 @@ namespace Sketch
         
         
 
-        #region prvc
+        #region preview
 
-        void prvc(Curve curve,int mode,Color Colour,int Width)
+        void preview(Curve curve,int mode,Color Colour,int Width)
         {
             
           var patterns = "" ;

@@ -35,11 +35,11 @@ namespace Sketch.Tests
         {
             object boxes;
             List<Curve> outline;
-            SketchComponent.refc.bbx(new List<GeometryBase> { Curve(0, 0, 2, 1), Curve(1, 3, 3, 0) }, Plane.WorldXY, true, 4, out boxes, out outline);
+            SketchComponent.reference.bbx(new List<GeometryBase> { Curve(0, 0, 2, 1), Curve(1, 3, 3, 0) }, Plane.WorldXY, true, 4, out boxes, out outline);
             Assert.Equal(new[] { P(0, 0), P(3, 0), P(3, 3), P(0, 3), P(0, 0) }, Points(outline.Single()));
 
             var deep = new Polyline(new[] { P(0, 0, 0), P(2, 1, 2) }).ToNurbsCurve();
-            SketchComponent.refc.bbx(new List<GeometryBase> { deep }, Plane.WorldXY, true, 4, out boxes, out outline);
+            SketchComponent.reference.bbx(new List<GeometryBase> { deep }, Plane.WorldXY, true, 4, out boxes, out outline);
             var bottom = Points(outline.Single());
             Assert.Equal(5, bottom.Count);
             Assert.Equal(bottom[0], bottom[4]);
@@ -50,17 +50,17 @@ namespace Sketch.Tests
         public void RemapPutsTheShortestOnT0AndTheLongestOnT1()
         {
             var lengths = new List<double> { 2, 6, 4 };
-            Assert.Equal(new[] { 1.2, 0.85, 1.025 }, SketchComponent.refc.remap(lengths, new Interval(1.2, 0.85)).Select(f => Math.Round(f, 9)));
-            Assert.Equal(new[] { 0.85, 1.2, 1.025 }, SketchComponent.refc.remap(lengths, new Interval(0.85, 1.2)).Select(f => Math.Round(f, 9)));
+            Assert.Equal(new[] { 1.2, 0.85, 1.025 }, SketchComponent.reference.remap(lengths, new Interval(1.2, 0.85)).Select(f => Math.Round(f, 9)));
+            Assert.Equal(new[] { 0.85, 1.2, 1.025 }, SketchComponent.reference.remap(lengths, new Interval(0.85, 1.2)).Select(f => Math.Round(f, 9)));
             // A span of 10 cut into thirds that differ only by rounding, like the equal sides of a square.
-            Assert.Equal(new[] { 0.85, 0.85 }, SketchComponent.refc.remap(new List<double> { 10 / 3.0, 10 - 20 / 3.0 }, new Interval(0.85, 1.2)));
+            Assert.Equal(new[] { 0.85, 0.85 }, SketchComponent.reference.remap(new List<double> { 10 / 3.0, 10 - 20 / 3.0 }, new Interval(0.85, 1.2)));
         }
 
         [Fact]
         public void SortlineGivesEachSegmentOnceShortestFirst()
         {
             var sides = new Polyline(new[] { P(0, 0), P(3, 0), P(3, 1), P(0, 1), P(0, 0) }).GetSegments();
-            Assert.Equal(new[] { sides[1], sides[3], sides[0], sides[2] }, SketchComponent.refc.sortline(sides));
+            Assert.Equal(new[] { sides[1], sides[3], sides[0], sides[2] }, SketchComponent.reference.sortline(sides));
         }
     }
 }
