@@ -300,22 +300,22 @@ namespace Sketch
 
          public static class reference
         {
-            public static void bbx(List<GeometryBase> geometry, Plane plan, bool union, int index, out object BBX, out List<Curve> CrvBBX)
+            public static void bbx(List<GeometryBase> geometry, Plane plane, bool union, int index, out object BBX, out List<Curve> CrvBBX)
             {
                 var BBox = new Box();
-                BoundingBox Uni = BoundingBox.Unset;
+                BoundingBox bounds = BoundingBox.Unset;
                 List<Box> arr = new List<Box>();
-                BoundingBox Pt = BoundingBox.Unset;
-                List<Box> Pt2 = new List<Box>();
+                BoundingBox unionBounds = BoundingBox.Unset;
+                List<Box> boxes = new List<Box>();
 
 
                 for (int i = 0; i < geometry.Count(); i++)
                 {
-                    // Each box is the item's box in the given plane. Pt collects their union for
-                    // the single-box case.
-                    Uni = geometry[i].GetBoundingBox(plan, out BBox);
+                    // Each box is the item's box in the given plane. unionBounds collects their union
+                    // for the single-box case.
+                    bounds = geometry[i].GetBoundingBox(plane, out BBox);
                
-                    Pt.Union(Uni);
+                    unionBounds.Union(bounds);
                     arr.Add(BBox);
                 }
                 if (union)
@@ -323,47 +323,47 @@ namespace Sketch
                     // The union box takes its orientation from the first item's box, so at least
                     // one item is required.
                     Plane pln = arr[0].Plane;
-                    Box bx_ = new Box(Pt);
+                    Box box = new Box(unionBounds);
 
-                    bx_.Transform(Transform.PlaneToPlane(Plane.WorldXY, pln));
-                    Pt2.Add(bx_);
+                    box.Transform(Transform.PlaneToPlane(Plane.WorldXY, pln));
+                    boxes.Add(box);
 
                 }
                 else
                 {
-                    Pt2 = arr;
+                    boxes = arr;
 
                 }
-                BBX = Pt2;
+                BBX = boxes;
 
-                List<Curve> ComonCrv = new List<Curve> ();
-                List<Point3d> BbxPt = new List<Point3d>();
-                for (int i = 0; i < Pt2.Count(); i++)
+                List<Curve> outlines = new List<Curve> ();
+                List<Point3d> outlinePoints = new List<Point3d>();
+                for (int i = 0; i < boxes.Count(); i++)
                     {
-                       double Vv = Pt2[i].Volume;
+                       double volume = boxes[i].Volume;
                         // A flat box has no volume and cannot be used as a solid face. Its first
                         // five corners are joined into a polyline outline instead.
-                        if (Vv != 0)
+                        if (volume != 0)
                         {
-                           BrepEdgeList  go_ = Pt2[i].ToBrep().Faces.ExtractFace(index).Edges;
-                            var jo = Curve.JoinCurves(go_);
-                            ComonCrv.Add(jo[0]);
+                           BrepEdgeList  edges = boxes[i].ToBrep().Faces.ExtractFace(index).Edges;
+                            var joined = Curve.JoinCurves(edges);
+                            outlines.Add(joined[0]);
 
                         }
                         else
                         {
-                            var pt = Pt2[i].GetCorners().ToArray() ;
+                            var pt = boxes[i].GetCorners().ToArray() ;
                             for (int j = 0; j < 5; j++)
-                            { BbxPt.Add(pt[j]); }
-                            var rs = new Polyline(BbxPt).ToNurbsCurve()
+                            { outlinePoints.Add(pt[j]); }
+                            var outline = new Polyline(outlinePoints).ToNurbsCurve()
                             ;
-                            ComonCrv.Add(rs);
-                            BbxPt=new List<Point3d>();
+                            outlines.Add(outline);
+                            outlinePoints=new List<Point3d>();
                         }
 
                     }
 
-                CrvBBX= ComonCrv;
+                CrvBBX= outlines;
             }
 
             public static List<double> remap(List<double> list, Interval Target )
@@ -401,15 +401,15 @@ namespace Sketch
 
             public static List<Line> sortline(Line[] seg)
             {
-                List<double> sxc = new List<double>();
-                List<Line> Re = new List<Line>();
+                List<double> lengths = new List<double>();
+                List<Line> sorted = new List<Line>();
                 foreach ( var item in seg)
-                    sxc.Add(item.Length);
+                    lengths.Add(item.Length);
                 // A stable sort by length: each segment once, equal lengths in their first order.
-                var position = Enumerable.Range(0, seg.Length).OrderBy(i => sxc[i]).ToList();
+                var position = Enumerable.Range(0, seg.Length).OrderBy(i => lengths[i]).ToList();
                 foreach (var item in position)
-                    Re.Add(seg[item]);
-                return Re;
+                    sorted.Add(seg[item]);
+                return sorted;
                 
             }
 
@@ -429,15 +429,15 @@ namespace Sketch
             }
 
 
-            public static List<GeometryBase> sort(List<GeometryBase> list, List<Point3d> Points, Curve Curve)
+            public static List<GeometryBase> sort(List<GeometryBase> list, List<Point3d> points, Curve curve)
             {
-               List<GeometryBase> L = new List<GeometryBase>();
+               List<GeometryBase> sorted = new List<GeometryBase>();
 
-                var s = ((dynamic)SortAlongCurve(Points, Curve))[1].AllData();
+                var order = ((dynamic)SortAlongCurve(points, curve))[1].AllData();
                
-                foreach (var item in s) L.Add(list[item]);
+                foreach (var item in order) sorted.Add(list[item]);
 
-                return L;
+                return sorted;
             }
 
             public static Line rline(List<Curve> crv)
@@ -452,55 +452,55 @@ namespace Sketch
                 return new Line(crv[0].PointAt(0), crv[crv.Count - 1].PointAt(1));
             }
 
-            public static Curve refline(List<GeometryBase> Curve)
+            public static Curve refline(List<GeometryBase> strokes)
             {
                 object BBX = null;
 
-                List<Rhino.Geometry.Curve> CrvBBX = new List<Rhino.Geometry.Curve>();
+                List<Curve> CrvBBX = new List<Curve>();
 
 
                 // Builds one bounding box around all sketch geometry in WorldXY and takes the
                 // edges of face 4 as a closed outline.
-                bbx(Curve, Plane.WorldXY, true, 4, out BBX, out CrvBBX);
-                var cu = CrvBBX[0];
-                var pll = cu.ToPolyline(RhinoDoc.ActiveDoc.ModelAbsoluteTolerance, RhinoDoc.ActiveDoc.ModelAngleToleranceRadians, 0, 0);
-                var a = pll.ToPolyline();
+                bbx(strokes, Plane.WorldXY, true, 4, out BBX, out CrvBBX);
+                var outline = CrvBBX[0];
+                var pll = outline.ToPolyline(RhinoDoc.ActiveDoc.ModelAbsoluteTolerance, RhinoDoc.ActiveDoc.ModelAngleToleranceRadians, 0, 0);
+                var polyline = pll.ToPolyline();
 
-                var seg = a.GetSegments();
+                var seg = polyline.GetSegments();
 
 
                 // Segments are sorted ascending by length, so the last one is the longest edge of
                 // the bounding outline.
-                var segssorte = sortline(seg.ToArray());
-                var lo = segssorte[segssorte.Count - 1];
-                var nn = lo.ToNurbsCurve();
-               List<Rhino.Geometry.Curve> cc= new List<Rhino.Geometry.Curve>();
+                var sortedSegments = sortline(seg.ToArray());
+                var longest = sortedSegments[sortedSegments.Count - 1];
+                var edge = longest.ToNurbsCurve();
+               List<Curve> flipped= new List<Curve>();
 
-                List<Point3d> pp= new List<Point3d>();
+                List<Point3d> starts= new List<Point3d>();
 
-                Interval dom_ = new Interval(0, 1);
+                Interval domain = new Interval(0, 1);
 
-                foreach (GeometryBase item in Curve)
+                foreach (GeometryBase item in strokes)
                 {
-                    Rhino.Geometry.Curve cr = item as Rhino.Geometry.Curve;
-                    cr.Domain = dom_;
-                    pp.Add(cr.PointAt(0));
+                    Curve cr = item as Curve;
+                    cr.Domain = domain;
+                    starts.Add(cr.PointAt(0));
                 }
 
 
                 // Orders the sketch curves by their start points along the longest edge, then
                 // flips each curve to run the same way as that edge.
-                var rr = sort(Curve, pp, nn);
-                foreach (var item in rr)
+                var ordered = sort(strokes, starts, edge);
+                foreach (var item in ordered)
                 {
-                    cc.Add(((dynamic)FlipCurve(item as Rhino.Geometry.Curve, nn)).AllData()[0]);
+                    flipped.Add(((dynamic)FlipCurve(item as Curve, edge)).AllData()[0]);
 
                 }
 
                 // The reference line runs from the start of the first sorted curve to the end of
                 // the last one. The earlier domain reset to (0, 1) makes PointAt(0) and PointAt(1)
                 // the curve ends.
-                return rline(cc).ToNurbsCurve();
+                return rline(flipped).ToNurbsCurve();
             }
 
         }
