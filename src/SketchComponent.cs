@@ -256,11 +256,11 @@ namespace Sketch
         object group(List<GeometryBase> geos)
         {
             
-            List<IGH_GeometricGoo> list2 = new List<IGH_GeometricGoo>();
+            List<IGH_GeometricGoo> goos = new List<IGH_GeometricGoo>();
             foreach (GeometryBase geo in geos)
-                list2.Add(GH_Convert.ToGeometricGoo(geo));
+                goos.Add(GH_Convert.ToGeometricGoo(geo));
             GH_GeometryGroup  group = new GH_GeometryGroup();
-            group.Objects.AddRange(list2);
+            group.Objects.AddRange(goos);
             return group;
         }
 
